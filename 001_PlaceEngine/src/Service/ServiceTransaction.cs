@@ -1,0 +1,31 @@
+using System;
+using PlaceEngineServiceLib;
+using System.ServiceProcess;
+
+namespace PlaceEngine.Service
+{
+    public class ServiceTransaction
+    {
+        private FormXP form;
+        private ComPEServiceFuncs service;
+
+        public ServiceTransaction(FormXP form, ComPEServiceFuncs service)
+        {
+            this.form = form;
+            this.service = service;
+        }
+
+        public delegate void ExecuteImplDelegate(ComPEServiceFuncs service);
+
+        public void Execute(ExecuteImplDelegate impl)
+        {
+            try
+            {
+                impl(service);
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+public class JumpLinkLabel : LinkLabel
+{
+    protected override void OnLinkClicked(LinkLabelLinkClickedEventArgs e)
+    {
+        try
+        {
+            base.OnLinkClicked(e);
+            // LinkData must be a string to open; failures are silently ignored.
+            string url = (string)e.Link.LinkData;
+            Process.Start(url);
+        }
+        catch (Exception)
+        {
+        }
+    }
+}
