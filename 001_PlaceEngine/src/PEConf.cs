@@ -117,7 +117,7 @@ namespace PlaceEngine {
             }
         }
 
-        private PEConf() { }
+        public PEConf() { }
 
         /// <summary>
         /// Copies the default file on first run, then deserializes it; if reading fails, built-in
@@ -208,6 +208,67 @@ namespace PlaceEngine {
             }
             catch( Exception ) {
             }
+        }
+
+        private bool _WriteLogLanravio = true;
+        public bool WriteLogLanravio {
+            get { return _WriteLogLanravio; }
+            set { _WriteLogLanravio = value; }
+        }
+
+        private bool _WriteLogAddress = false;
+        public bool WriteLogAddress {
+            get { return _WriteLogAddress; }
+            set { _WriteLogAddress = value; }
+        }
+
+        private bool _WriteLogGps = false;
+        public bool WriteLogGps {
+            get { return _WriteLogGps; }
+            set { _WriteLogGps = value; }
+        }
+
+        private bool _startUp = false;
+        public bool startUp {
+            get { return _startUp; }
+            set { _startUp = value; }
+        }
+
+        /// <summary>
+        /// A PROXY_MODE value of the service library; 1 is PROXY_IE, the browser's settings.
+        /// </summary>
+        private int _ProxyMode = 1;
+        public int ProxyMode {
+            get { return _ProxyMode; }
+            set { _ProxyMode = value; }
+        }
+
+        private string _ProxyHost = "";
+        public string ProxyHost {
+            get { return _ProxyHost; }
+            set { _ProxyHost = value; }
+        }
+
+        private int _ProxyPort = 8080;
+        public int ProxyPort {
+            get { return _ProxyPort; }
+            set { _ProxyPort = value; }
+        }
+
+        /// <summary>
+        /// The security rules are SavedRules ("site/Type" strings) seen as a list, so the settings
+        /// pages and FormNotify work on the same rules.
+        /// </summary>
+        public SecurityRules GetSecurityRules() {
+            SecurityRules rules = new SecurityRules();
+            if( _SavedRules != null ) {
+                rules.SetSavedStrings( _SavedRules );
+            }
+            return rules;
+        }
+
+        public void SetSecurityRules( SecurityRules rules ) {
+            _SavedRules = rules.GetSavedStrings();
         }
 
         public int LanravioVersion {

@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// Windows Forms, the registry and the program's settings are shared by all tests.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PlaceEngine.Tests
 {
     /// <summary>Paths of the checkout, and a program of bin/ run as its users run it.</summary>
@@ -22,6 +25,45 @@ namespace PlaceEngine.Tests
             string dir = Path.Combine(Path.GetTempPath(), "petest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        /// <summary>Pumps the window messages until done() holds, for ten seconds at most.</summary>
+        public static bool WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done()) {
+                if (DateTime.Now > end) return false;
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        public static string Text(System.Windows.Forms.Control parent, string name)
+        {
+            return parent.Controls.Find(name, true)[0].Text;
+        }
+
+        public static void Click(System.Windows.Forms.Control parent, string name)
+        {
+            ((System.Windows.Forms.Button)parent.Controls.Find(name, true)[0]).PerformClick();
+        }
+
+        /// <summary>A file of the given lines in a new folder.</summary>
+        public static string WriteFile(string name, params string[] lines)
+        {
+            string path = Path.Combine(NewDir(), name);
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        /// <summary>Starts "mono bin/exe args" without waiting.</summary>
+        public static Process StartExe(string exe, string args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + args);
+            psi.UseShellExecute = false;
+            psi.WorkingDirectory = Bin;
+            return Process.Start(psi);
         }
 
         /// <summary>Runs "mono bin/exe args" and returns its standard output.</summary>

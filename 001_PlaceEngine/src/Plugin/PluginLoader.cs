@@ -20,7 +20,7 @@ namespace PlaceEngine.Plugin {
         private PluginSearcher searcher;
         private bool isVerifySignature;
         public PluginLoader( bool isVerifySignature ) :
-                this( PlaceEngine.Preference.PEEnv.I.PluginDirPath, new PluginSearcher(), isVerifySignature ) {
+                this( PlaceEngine.PEEnv.I.PluginDirPath, new PluginSearcher(), isVerifySignature ) {
         }
         public PluginLoader( string dirPath, PluginSearcher searcher, bool isVerifySignature ) {
             this.dirPath = dirPath;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using PlaceEngine.Plugin;
-using PlaceEngine.VSInnerPlacePlugin;
 using Interop.PlaceEngineServiceLib;
 
 namespace PlaceEngine.Preference

@@ -100,7 +100,7 @@ namespace PlaceEngine.Preference
 				ProcessStartInfo psi = new ProcessStartInfo(
 					PEEnv.I.ServicePrefPath, PEEnv.I.ServicePrefExecCommandArgs
 				);
-				System.Diagnostics.Process.Start(psi);
+				ServicePref.Watch(System.Diagnostics.Process.Start(psi));
 			} catch (Exception) {
 				// NOP
 			}

@@ -378,6 +378,15 @@ namespace PlaceEngine.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The proxy port must be a number from 0 to 65535.
+        /// </summary>
+        internal static string StringInvalidProxyPort {
+            get {
+                return ResourceManager.GetString("StringInvalidProxyPort", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to OK.
         /// </summary>
         internal static string StringLang {
@@ -491,6 +500,33 @@ namespace PlaceEngine.Properties {
         internal static string StringReady {
             get {
                 return ResourceManager.GetString("StringReady", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Confirm.
+        /// </summary>
+        internal static string StringSecurityDispConfirm {
+            get {
+                return ResourceManager.GetString("StringSecurityDispConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Notify.
+        /// </summary>
+        internal static string StringSecurityDispNotify {
+            get {
+                return ResourceManager.GetString("StringSecurityDispNotify", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Through.
+        /// </summary>
+        internal static string StringSecurityDispThrough {
+            get {
+                return ResourceManager.GetString("StringSecurityDispThrough", resourceCulture);
             }
         }
         

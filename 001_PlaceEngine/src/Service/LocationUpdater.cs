@@ -193,7 +193,7 @@ namespace PlaceEngine.Service
 
 			try {
 				ComPEServiceFuncs srv = Program.Service;
-				if (lanravioDetail.Result == RuleResult.Valid) {
+				if (lanravioDetail.Result == RuleResult.Allow) {
 					loc = new ComPEGetLocationClass();
 					// PlaceEngineに(仮想)RTAGを渡す
 					if (loc.BeginAsync(lanravioDetail.RTage, Resources.StringLang)) {
