@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using PlaceEngine.Plugin;
+using PlaceEngine.Preference;
 using PlaceEngine.Properties;
 using PlaceEngine.Service;
 using PlaceEngine.Win32;
@@ -158,6 +159,10 @@ namespace PlaceEngine
 
         private void buttonPreference_Click(object sender, EventArgs e)
         {
+            using (FormPreference dialog = new FormPreference()) {
+                dialog.ShowDialog(this);
+            }
+            updateMapButton();
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -219,7 +219,7 @@ namespace PlaceEngine.Preference
                     String host = (String)row.Cells[0].Value;
                     // The default-site row is never removed, even when it is selected.
                     if (host != SecurityRule.DefaultSite) {
-                        this.dataGridViewRules.Rows.RemoveAt(row.Index);
+                        this.dataTableRule.Rows.Remove(((DataRowView)row.DataBoundItem).Row);
                     }
                 }
             }
@@ -232,7 +232,7 @@ namespace PlaceEngine.Preference
                 if (row.Cells.Count > 0 && row.Cells[0].Value != null && row.Cells[0].Value.GetType() != typeof(System.DBNull)) {
                     String host = (String)row.Cells[0].Value;
                     if (host != SecurityRule.DefaultSite) {
-                        this.dataGridViewRules.Rows.Remove(row);
+                        this.dataTableRule.Rows.Remove(((DataRowView)row.DataBoundItem).Row);
                         // Removing a row shifts the next one down to index i, so i steps back to
                         // check it. For example, after removing index 2 of 5, the old index 3 is
                         // now at 2.
