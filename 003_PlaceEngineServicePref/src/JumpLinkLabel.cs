@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 
+namespace PlaceEngineServicePref
+{
 public class JumpLinkLabel : LinkLabel
 {
     protected override void OnLinkClicked(LinkLabelLinkClickedEventArgs e)
@@ -17,4 +19,5 @@ public class JumpLinkLabel : LinkLabel
         {
         }
     }
+}
 }
