@@ -15,6 +15,7 @@ namespace PlaceEngine.Tests
         /// <summary>Starts the program's parts with this scan and table, and asks for the location.</summary>
         static FormXP Locate(string scan, string table, Func<FormXP, bool> done)
         {
+            PEEnv.I.CreateNeedDirectories();
             Environment.SetEnvironmentVariable("PLACEENGINE_WIFI_SCAN", scan);
             Environment.SetEnvironmentVariable("PLACEENGINE_LOCATION_DB", table);
             Program.Start();

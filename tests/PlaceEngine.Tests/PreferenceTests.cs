@@ -47,6 +47,7 @@ namespace PlaceEngine.Tests
         public void LoggingBoxesEnableTheirSubOptions()
         {
             PEConf.Instance.saveLog = false;
+            PEConf.Instance.WriteLogLanravio = true;
             PEConfService.Instance.GpsEnabled = true;
             using (FormPreference dialog = Open()) {
                 CheckBox save = Find<CheckBox>(dialog, "checkBoxSaveLog"), scans = Find<CheckBox>(dialog, "checkBoxWriteLogLanravio");
