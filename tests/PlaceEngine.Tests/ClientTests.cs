@@ -35,11 +35,7 @@ namespace PlaceEngine.Tests
         [Fact]
         public void GetLocationShowsAddressLocationAndMessage_AndMapButtonOpensIt()
         {
-            string opened = Path.Combine(TestEnv.NewDir(), "opened");
-            string bin = TestEnv.NewDir();
-            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + opened + "\n");
-            Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            string opened = TestEnv.FakeProgram("xdg-open");
 
             using (FormXP form = Locate(TestEnv.WriteFile("scan.txt", AP + " -50", "00:00:00:00:00:01 -40"), Table(),
                     f => TestEnv.Text(f, "labelMessage") != "")) {

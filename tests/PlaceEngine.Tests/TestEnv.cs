@@ -57,6 +57,18 @@ namespace PlaceEngine.Tests
             return path;
         }
 
+        /// <summary>
+        /// Puts first on PATH a program of this name that writes its arguments to the file returned.
+        /// </summary>
+        public static string FakeProgram(string name)
+        {
+            string dir = NewDir(), record = Path.Combine(dir, name + ".args");
+            File.WriteAllText(Path.Combine(dir, name), "#!/bin/sh\nprintf '%s\\n' \"$*\" > '" + record + "'\n");
+            Process.Start("chmod", "+x '" + Path.Combine(dir, name) + "'").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + Environment.GetEnvironmentVariable("PATH"));
+            return record;
+        }
+
         /// <summary>Starts "mono bin/exe args" without waiting.</summary>
         public static Process StartExe(string exe, string args)
         {
