@@ -83,7 +83,7 @@ namespace PlaceEngine.Plugin
             try
             {
                 RSACryptoServiceProvider p = OpenSSLKey.DecodePEMPubKey(publicKey);
-                return p.VerifyHash(HexStringToByteArray(fileHash), "MD5", HexStringToByteArray(signature));
+                return p.VerifyHash(HexStringToByteArray(fileHash), CryptoConfig.MapNameToOID("MD5"), HexStringToByteArray(signature));
                 }
             catch (Exception)
             {
