@@ -64,6 +64,22 @@ namespace PlaceEngineServiceLib
             return obj;
         }
 
+        [DllImport("__Internal")]
+        static extern void mono_add_internal_call(string name, IntPtr method);
+
+        delegate void NoOp();
+        static readonly NoOp noOp = delegate { };
+
+        /// <summary>
+        /// Mono looks for the body of a type-library coclass's constructor among its internal calls,
+        /// and prints a warning when there is none, before it makes the object through COM interop
+        /// all the same: this gives it one that does nothing.
+        /// </summary>
+        public static void RegisterConstructor(Type coclass)
+        {
+            mono_add_internal_call(coclass.FullName + "::.ctor", Marshal.GetFunctionPointerForDelegate(noOp));
+        }
+
         public static OutPtr Str(Func<string> get)
         {
             return (IntPtr self, out IntPtr value) => { value = Marshal.StringToBSTR(get()); return 0; };

@@ -67,6 +67,7 @@ namespace PlaceEngineServiceLib
     {
         static ComPEServiceFuncsClass()
         {
+            ComStub.RegisterConstructor(typeof(ComPEServiceFuncsCoClass));
             ExtensibleClassFactory.RegisterObjectCreationCallback(aggregator => ServiceStandIn.NewServiceFuncs());
         }
     }
@@ -87,6 +88,7 @@ namespace PlaceEngineServiceLib
     {
         static ComPEGetLocationClass()
         {
+            ComStub.RegisterConstructor(typeof(ComPEGetLocationCoClass));
             ExtensibleClassFactory.RegisterObjectCreationCallback(aggregator => ServiceStandIn.NewGetLocation());
         }
     }
@@ -108,6 +110,7 @@ namespace PlaceEngineServiceLib
     {
         static ComPEServicePrefClass()
         {
+            ComStub.RegisterConstructor(typeof(ComPEServicePrefCoClass));
             ExtensibleClassFactory.RegisterObjectCreationCallback(aggregator => ServiceStandIn.NewServicePref());
         }
     }
