@@ -159,12 +159,8 @@ namespace PlaceEngine.Tests
                 key.SetValue("INSTALLEDPATH", "@" + Path.Combine(Path.GetDirectoryName(settings), "controlcenter"));
             }
             string help = TestEnv.FakeProgram("hh.exe");
-            string programFiles = TestEnv.NewDir(), chm = programFiles + "/Sony/PELVOVAN Location Search/en-GB/VLS.chm";
-            Directory.CreateDirectory(Path.GetDirectoryName(chm));
-            File.WriteAllText(chm, "help");
             Host(700);
             Environment.SetEnvironmentVariable("PROGRAMW6432", TestEnv.NewDir());
-            Environment.SetEnvironmentVariable("PROGRAMFILES", programFiles);
 
             Call("settingsItem_MouseUp", null, null);
             Assert.True(TestEnv.WaitFor(() => File.Exists(settings)));
@@ -172,8 +168,8 @@ namespace PlaceEngine.Tests
 
             Call("helpItem_MouseUp", null, null);
             Assert.True(TestEnv.WaitFor(() => File.Exists(help)));
-            // Mono splits the unquoted argument at its spaces and drops its backslashes (Unix quoting).
-            Assert.Equal(programFiles + "SonyPELVOVAN Location Searchen-GBVLS.chm", File.ReadAllText(help).Trim());
+            // The shipped en-GB help; Mono splits the unquoted argument at its spaces and drops its backslashes.
+            Assert.Equal(Environment.GetEnvironmentVariable("PROGRAMFILES") + "SonyPELVOVAN Location Searchen-GBVLS.chm", File.ReadAllText(help).Trim());
 
             string version = null;
             EventHandler answer = null;
