@@ -122,12 +122,6 @@ namespace PlaceEngine
                 case Status.NoAddress:
                     labelStatus.Text = Resources.StringNoAddress;
                     break;
-                case Status.GPSConnected:
-                    labelStatus.Text = Resources.StringGPSConnected;
-                    break;
-                case Status.GPSEnabled:
-                    labelStatus.Text = Resources.StringGPSEnabled;
-                    break;
                 case Status.Address:
                     labelStatus.Text = Resources.StringReady;
                     labelAddress.Text = text;

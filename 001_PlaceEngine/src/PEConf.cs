@@ -117,7 +117,7 @@ namespace PlaceEngine {
             }
         }
 
-        public PEConf() { }
+        private PEConf() { }
 
         /// <summary>
         /// Copies the default file on first run, then deserializes it; if reading fails, built-in

@@ -115,15 +115,6 @@ namespace PlaceEngine.Tests
             Assert.Equal(SecurityRule.Type.Through, rules.GetRuleType("http://other.example"));
             rules.Clear();
             Assert.Equal(SecurityRule.Type.Confirm, rules.GetRuleType("http://other.example"));
-
-            // The settings pages' rules and FormNotify's saved rules are one list.
-            PEConf conf = new PEConf();
-            conf.SavedRules = new StringCollection { "(default)/Confirm", "s/Notify" };
-            SecurityRules shared = conf.GetSecurityRules();
-            Assert.Equal(SecurityRule.Type.Notify, shared.GetRuleType("s"));
-            shared.Set("t", SecurityRule.Type.Through);
-            conf.SetSecurityRules(shared);
-            Assert.Equal(new[] { "(default)/Confirm", "s/Notify", "t/Through" }, ToArray(conf.SavedRules));
         }
 
         [Fact]

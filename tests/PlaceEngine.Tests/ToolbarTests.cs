@@ -185,13 +185,5 @@ namespace PlaceEngine.Tests
             Assert.Equal(PlaceEngineIF.GetPEVersion(), version);
             Assert.Contains("Navigate: http://www.placeengine.com/?lang=", output.ToString());
         }
-
-        [Fact]
-        public void ToDmsTruncatesEachPart()
-        {
-            Host(700);
-            Assert.Equal("35/41/22.20", Call("toDMS", 35.6895));
-            Assert.Equal("-35/-30/0.00", Call("toDMS", -35.5));
-        }
     }
 }

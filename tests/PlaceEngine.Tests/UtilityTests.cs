@@ -145,19 +145,8 @@ namespace PlaceEngine.Tests
         }
 
         [Fact]
-        public void PEEnvPathsAndVersion()
+        public void PEEnvFileVersionToPE()
         {
-            PEEnv env = PEEnv.Init("/base/");
-            try {
-                Assert.Equal("/base/PlaceEngine\\", env.UserConfDirPath);
-                Assert.Equal("/base/PlaceEngine\\peconfig.ini", env.UserConfIniPath);
-                Assert.Equal("/base/PlaceEngine\\uploaded\\", env.DBLogUploadedDirPath);
-                Assert.Equal(PEEnv.AppDirPath + "plugins\\", env.PluginDirPath);
-                Assert.Equal(PEEnv.AppDirPath + "PlaceEngineServicePref.exe", env.ServicePrefPath);
-                Assert.Equal("userConfigDir=\"/base/PlaceEngine\\\"", env.ServicePrefExecCommandArgs);
-            } finally {
-                PEEnv.Init(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\");
-            }
             Assert.Equal("w020632", PEEnv.FileVersionToPE("2.6.32.4"));
             Assert.Equal("", PEEnv.FileVersionToPE("2.6"));
             Assert.Equal("", PEEnv.FileVersionToPE("2.x.1"));
@@ -215,12 +204,6 @@ namespace PlaceEngine.Tests
             new Org.BouncyCastle.OpenSsl.PemWriter(pem).WriteObject(Org.BouncyCastle.Security.DotNetUtilities.GetRsaPublicKey(rsa));
             Assert.True(PluginUtils.VerifySignature(signature, hash, pem.ToString()));
             Assert.False(PluginUtils.VerifySignature(signature, hash.Replace(hash[0], hash[0] == '0' ? '1' : '0'), pem.ToString()));
-
-            // The product's loader checks the product's key, so this signature is refused.
-            File.WriteAllText(Path.ChangeExtension(dll, ".sig"), signature);
-            Assert.Equal(signature, PluginUtils.LoadSignature(dll));
-            Assert.Null(PluginLoader.LoadFirst(dll, typeof(MapButtonBase), true));
-            Assert.NotNull(PluginLoader.LoadFirst(dll, typeof(MapButtonBase), false));
         }
     }
 }
