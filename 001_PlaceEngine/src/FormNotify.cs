@@ -372,7 +372,7 @@ namespace PlaceEngine
             foreach (string saved in PEConf.Instance.SavedRules)
             {
                 //すでに登録されているドメイン
-                if (saved.StartsWith(refurl + "/"))
+                if (saved.StartsWith(refurl + "/") && saved.LastIndexOf('/') == refurl.Length)
                 {
                     find = false;
                     if (radioButtonThrough.Checked)
@@ -477,8 +477,10 @@ namespace PlaceEngine
 
         private void FormNotify_Paint(object sender, PaintEventArgs e)
         {
-            Pen p = new Pen(Color.DarkGray);
-            e.Graphics.DrawRectangle(p, new Rectangle(1, 1, Width - 2, Height - 2));
+            using (Pen p = new Pen(Color.DarkGray))
+            {
+                e.Graphics.DrawRectangle(p, new Rectangle(1, 1, Width - 2, Height - 2));
+            }
         }
 
         protected override bool ShowWithoutActivation

@@ -106,6 +106,7 @@ namespace PlaceEngine
                 // The bool is stored as DWORD 1 or 0, which Load reads back as nonzero means true.
                 regkey.SetValue("GPSEnabled", (GpsEnabled ? 1 : 0), RegistryValueKind.DWord);
                 regkey.SetValue("WiFiScanLength", WiFiScanLength, RegistryValueKind.DWord);
+                regkey.SetValue("NotifierTimeout", NotifierTimeout, RegistryValueKind.DWord);
 
                 regkey.Close();
             } catch (Exception e) {

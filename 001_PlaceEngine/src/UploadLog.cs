@@ -35,6 +35,8 @@ namespace PlaceEngine
 
 			string[] files = System.IO.Directory.GetFiles(path, filePattern);
 			Array.Sort(files, new FileComparer());
+			// The copies below go to the "uploaded" subfolder, which the first run has yet to make.
+			System.IO.Directory.CreateDirectory(path + "uploaded\\");
 
 			// file name: PE*_2008-01-01.log
 			for (int n = files.Length - 1; n >= 0; n--) {
@@ -110,29 +112,30 @@ namespace PlaceEngine
 			// ensuring the boundary appears on a line by itself
 			byte[] boundaryBytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
-			FileStream fileStream = new FileStream(uploadfile, FileMode.Open, FileAccess.Read);
-			// ContentLength must equal header plus file plus trailer bytes exactly, so nothing
-			// else may be written to the request stream.
-			long length = postHeaderBytes.Length + fileStream.Length + boundaryBytes.Length;
-			httpWebRequest.ContentLength = length;
+			// Both streams are closed on leaving, also when a network error throws.
+			using (FileStream fileStream = new FileStream(uploadfile, FileMode.Open, FileAccess.Read)) {
+				// ContentLength must equal header plus file plus trailer bytes exactly, so nothing
+				// else may be written to the request stream.
+				long length = postHeaderBytes.Length + fileStream.Length + boundaryBytes.Length;
+				httpWebRequest.ContentLength = length;
 
-			// Get request stream
-			Stream requestStream = httpWebRequest.GetRequestStream();
+				// Get request stream
+				using (Stream requestStream = httpWebRequest.GetRequestStream()) {
 
-			// Write out our post header
-			requestStream.Write(postHeaderBytes, 0, postHeaderBytes.Length);
+					// Write out our post header
+					requestStream.Write(postHeaderBytes, 0, postHeaderBytes.Length);
 
-			// Write out the file contents
-			byte[] buffer = new Byte[(int)Math.Min(4096, (int)fileStream.Length)];
-			// The buffer holds at most 4096 bytes, or the file size if smaller.
-			int bytesRead = 0;
-			while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
-				requestStream.Write(buffer, 0, bytesRead);
+					// Write out the file contents
+					byte[] buffer = new Byte[(int)Math.Min(4096, (int)fileStream.Length)];
+					// The buffer holds at most 4096 bytes, or the file size if smaller.
+					int bytesRead = 0;
+					while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
+						requestStream.Write(buffer, 0, bytesRead);
 
-			// Write out the trailing boundary
-			requestStream.Write(boundaryBytes, 0, boundaryBytes.Length);
-			requestStream.Close();
-			fileStream.Close();
+					// Write out the trailing boundary
+					requestStream.Write(boundaryBytes, 0, boundaryBytes.Length);
+				}
+			}
 
 			// Post and get the response
 			using (WebResponse webResponse = httpWebRequest.GetResponse()) {

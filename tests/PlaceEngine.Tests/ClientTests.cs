@@ -44,7 +44,14 @@ namespace PlaceEngine.Tests
                 Assert.Equal("N35.6895 E139.6917", TestEnv.Text(form, "labelLocation"));
                 Assert.Equal("Welcome", TestEnv.Text(form, "labelMessage"));
 
-                TestEnv.Click(form, "buttonMap");
+                // The address keeps its '.' decimal points where the culture writes a comma.
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try {
+                    TestEnv.Click(form, "buttonMap");
+                } finally {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                }
                 Assert.True(TestEnv.WaitFor(() => File.Exists(opened) && new FileInfo(opened).Length > 0));
                 Assert.Equal("http://www.map-portal.example/map?x=139.6917&y=35.6895&lang=en-US", File.ReadAllText(opened).Trim());
 

@@ -31,7 +31,8 @@ namespace PlaceEngine.Tests
         [Fact]
         public void ConfirmOkStoresTheChosenRuleForTheSite()
         {
-            PEConf.Instance.SavedRules = new StringCollection { "(default)/Confirm" };
+            // A rule for a longer address under the site is another site's, and stays.
+            PEConf.Instance.SavedRules = new StringCollection { "(default)/Confirm", SITE + "/page/Through" };
             using (FormNotify form = Show(Rule.Confirm)) {
                 Assert.Contains("Sample App", Find(form, "labelMsg").Text);
                 Assert.Contains(SITE, Find(form, "labelMsg").Text);
@@ -39,13 +40,13 @@ namespace PlaceEngine.Tests
                 ((Button)Find(form, "buttonOK")).PerformClick();
                 Assert.Equal(RuleResult.Allow, form.Result);
             }
-            Assert.Equal(new[] { "(default)/Confirm", SITE + "/Notify" }, Rules());
+            Assert.Equal(new[] { "(default)/Confirm", SITE + "/page/Through", SITE + "/Notify" }, Rules());
             Assert.Equal(SecurityRule.Type.Notify, PEConf.Instance.GetSecurityRules().GetRuleType(SITE));
             using (FormNotify form = Show(Rule.Confirm)) {
                 ((RadioButton)Find(form, "radioButtonConfirm")).Checked = true;
                 ((Button)Find(form, "buttonOK")).PerformClick();
             }
-            Assert.Equal(new[] { "(default)/Confirm", SITE + "/Confirm" }, Rules());
+            Assert.Equal(new[] { "(default)/Confirm", SITE + "/page/Through", SITE + "/Confirm" }, Rules());
         }
 
         [Fact]

@@ -2,8 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using PlaceEngine.Common;
 using PlaceEngine.Plugin;
 using PlaceEngine.Preference;
 using Xunit;
@@ -87,6 +89,12 @@ namespace PlaceEngine.Tests
             MapButtonManager.I.CurrentButton = null;
             MapButtonManager.I.FromConf(PEConf.Instance);
             Assert.IsType<MapButtonDefault>(MapButtonManager.I.CurrentButton);
+
+            // A button from a folder whose name holds a space is recorded by its path on disk.
+            string spaced = Path.Combine(TestEnv.NewDir(), "Map Buttons", "Plug.dll");
+            Directory.CreateDirectory(Path.GetDirectoryName(spaced));
+            File.Copy(typeof(PEConf).Assembly.Location, spaced);
+            Assert.Equal(spaced, AssemblyUtils.GetDllPath(Assembly.LoadFile(spaced).GetType(typeof(MapButtonDefault).FullName)));
         }
 
         [Fact]

@@ -68,14 +68,15 @@ namespace PlaceEngine.Tests
         [Fact]
         public void UploadPostsPastLogsOnceAndCopiesThem()
         {
-            PEEnv.I.CreateNeedDirectories();
             string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/PlaceEngine/";
+            // The first run, with no "uploaded" folder yet.
+            Directory.CreateDirectory(home);
+            if (Directory.Exists(home + "uploaded")) Directory.Delete(home + "uploaded", true);
             string prefix = "PEup" + new string(Guid.NewGuid().ToString("N").Where(char.IsLetter).ToArray());
-            string old = prefix + "_2020-01-02.log", sent = prefix + "_2020-01-03.log";
+            string old = prefix + "_2020-01-02.log", older = prefix + "_2020-01-01.log";
             string today = prefix + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".log";
+            File.WriteAllText(home + older, "older day");
             File.WriteAllText(home + old, "old day");
-            File.WriteAllText(home + sent, "sent");
-            File.WriteAllText(home + "uploaded/" + sent, "sent");
             File.WriteAllText(home + today, "today");
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -100,12 +101,16 @@ namespace PlaceEngine.Tests
                 server.IsBackground = true;
                 server.Start();
                 new UploadLog().Upload("http://127.0.0.1:" + port + "/upload", prefix + "_*.log");
+                // A second run sends nothing again.
+                new UploadLog().Upload("http://127.0.0.1:" + port + "/upload", prefix + "_*.log");
             }
-            string body = Assert.Single(bodies);
+            Assert.Equal(2, bodies.Count);
+            string body = bodies.Single(b => b.Contains(old));
             Assert.StartsWith("multipart/form-data; boundary=", body);
             Assert.Contains("name=\"uploadfile\"; filename=\"" + old + "\"", body);
             Assert.Contains("\r\n\r\nold day\r\n--", body);
             Assert.Equal("old day", File.ReadAllText(home + "uploaded/" + old));
+            Assert.Equal("older day", File.ReadAllText(home + "uploaded/" + older));
             Assert.False(File.Exists(home + "uploaded/" + today));
         }
 
@@ -175,11 +180,12 @@ namespace PlaceEngine.Tests
             Assert.Equal(25, PEConfService.Instance.NotifierTimeout);
 
             PEConfService.Instance.GpsEnabled = false;
+            PEConfService.Instance.NotifierTimeout = 30;
             PEConfService.Instance.Save();
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(KEY)) {
                 Assert.Equal(0, key.GetValue("GPSEnabled"));
                 Assert.Equal(2000, key.GetValue("WiFiScanLength"));
-                Assert.Null(key.GetValue("NotifierTimeout"));
+                Assert.Equal(30, key.GetValue("NotifierTimeout"));
             }
         }
 

@@ -9,8 +9,8 @@ namespace PlaceEngine.Common
 		{
 			Assembly asm = Assembly.GetAssembly(type);
 			Uri uri = new Uri(asm.CodeBase);
-			// AbsolutePath keeps URI escaping and forward slashes, so a space comes back as %20.
-			string path = uri.AbsolutePath;
+			// LocalPath undoes URI escaping, so a space in a folder name comes back as a space.
+			string path = uri.LocalPath;
 
 			return path;
 		}

@@ -89,6 +89,10 @@ namespace PlaceEngine.Common
 			}
 			catch (ThreadAbortException) {
 			}
+			finally {
+				// The named event that Start opened is closed when the thread ends.
+				handles[1].Close();
+			}
 		}
 	}
 }

@@ -28,12 +28,12 @@ namespace PlaceEngine.Plugin {
             get { return imgEdit.Size; }
         }
         /// <summary>
-        /// Longitude goes into x and latitude into y, both formatted with the current culture. The
+        /// Longitude goes into x and latitude into y, both with a '.' decimal point whatever the culture. The
         /// lang parameter is left out for null or "ja-JP" and otherwise appended unchanged.
         /// </summary>
         public string OnClick( double lat, double lng, string lang ) {
-            string latStr = lat.ToString();
-            string lngStr = lng.ToString();
+            string latStr = lat.ToString( System.Globalization.CultureInfo.InvariantCulture );
+            string lngStr = lng.ToString( System.Globalization.CultureInfo.InvariantCulture );
             string langQuery = null == lang || 0 == lang.CompareTo( "ja-JP" ) ? "" : "&lang=" + lang;
             return string.Format( "http://www.map-portal.example/map?x={0}&y={1}{2}", lngStr, latStr, langQuery );
         }

@@ -94,7 +94,7 @@ namespace PlaceEngine.Plugin {
                     return;
                 }
                 if( conf.MapButtonDllPath.Length > 0 ) {
-                    this.currentButton = I.FindButtonByClassName( PEConf.Instance.MapButtonDllPath, PEConf.Instance.MapButtonTypeFullName );
+                    this.currentButton = I.FindButtonByClassName( conf.MapButtonDllPath, conf.MapButtonTypeFullName );
                 }
                 if( this.currentButton == null ) {
                     this.currentButton = new MapButtonDefault();

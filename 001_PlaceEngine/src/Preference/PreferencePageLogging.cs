@@ -313,12 +313,12 @@ namespace PlaceEngine.Preference
 
         private void checkBoxSaveLog_CheckedChanged(object sender, EventArgs e)
         {
-            // Turning logging on re-enables the Lanravio and address options and leaves the interval
-            // controls disabled. The Gps box is re-evaluated below.
+            // Turning logging on re-enables the Lanravio option, and the address option as it follows
+            // Lanravio, and leaves the interval controls disabled. The Gps box is re-evaluated below.
             if (this.checkBoxSaveLog.Checked)
             {
                 checkBoxWriteLogLanravio.Enabled = true;
-                checkBoxWriteLogAddress.Enabled = true;
+                checkBoxWriteLogAddress.Enabled = checkBoxWriteLogLanravio.Checked;
                 labelInterval.Enabled = false;
                 labelSec.Enabled = false;
                 numericUpDown1.Enabled = false;

@@ -93,8 +93,10 @@ namespace PlaceEngine.Service
 				}
 				System.Threading.Thread.Sleep(1000);
 			}
-			if (this.thread != null && this.thread.IsAlive) {
-				this.thread.Abort();
+			// Read once: the worker clears the field when it finishes.
+			Thread worker = this.thread;
+			if (worker != null && worker.IsAlive) {
+				worker.Abort();
 			}
 			this.isAborting = false;
 		}

@@ -34,6 +34,9 @@ namespace PlaceEngine.Service
         ///pcbBytesNeeded: LPDWORD->DWORD*
         [DllImport("advapi32.dll", EntryPoint = "QueryServiceConfig", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern int QueryServiceConfig(System.IntPtr service, System.IntPtr queryServiceConfig, int bufferSize, ref int bytesNeeded);
+
+        [DllImport("advapi32.dll", EntryPoint = "CloseServiceHandle", SetLastError = true)]
+        private static extern int CloseServiceHandle(System.IntPtr scObject);
         
         /// <summary>
         /// Field order and types must match the QUERY_SERVICE_CONFIG layout, because PtrToStructure
@@ -112,13 +115,19 @@ namespace PlaceEngine.Service
             System.ServiceProcess.ServiceController sc;
             sc = new System.ServiceProcess.ServiceController(PLACEENGINESERVICE);
             // Start is skipped while the service is running or starting. Exceptions from Status,
-            // Start or Stop reach the caller, unlike in GetState.
-            if (sc.Status != System.ServiceProcess.ServiceControllerStatus.Running &&
-                sc.Status != System.ServiceProcess.ServiceControllerStatus.StartPending)
+            // Start or Stop reach the caller, unlike in GetState; sc is closed either way.
+            try
             {
-                sc.Start();
+                if (sc.Status != System.ServiceProcess.ServiceControllerStatus.Running &&
+                    sc.Status != System.ServiceProcess.ServiceControllerStatus.StartPending)
+                {
+                    sc.Start();
+                }
             }
-            sc.Close();
+            finally
+            {
+                sc.Close();
+            }
         }
 
 		/// <summary>
@@ -130,12 +139,18 @@ namespace PlaceEngine.Service
             sc = new System.ServiceProcess.ServiceController(PLACEENGINESERVICE);
             // Stop is skipped while the service is stopped or stopping. Exceptions reach the
             // caller here too.
-            if (sc.Status != System.ServiceProcess.ServiceControllerStatus.Stopped &&
-                sc.Status != System.ServiceProcess.ServiceControllerStatus.StopPending)
+            try
             {
-                sc.Stop();
+                if (sc.Status != System.ServiceProcess.ServiceControllerStatus.Stopped &&
+                    sc.Status != System.ServiceProcess.ServiceControllerStatus.StopPending)
+                {
+                    sc.Stop();
+                }
             }
-            sc.Close();
+            finally
+            {
+                sc.Close();
+            }
         }
 
 		/// <summary>
@@ -199,29 +214,31 @@ namespace PlaceEngine.Service
         {
             // Any failure below ends in the catch, and the method then returns Disable.
             Config cfg = Config.Disable;
+            // The handles and the buffer are released in the finally block, on every path.
+            System.IntPtr scmHandle = IntPtr.Zero;
+            System.IntPtr svcHandle = IntPtr.Zero;
+            IntPtr queryServiceConfigPtr = IntPtr.Zero;
             try
             {
-                System.IntPtr scmHandle = OpenSCManager(null, null, (uint)SCManagerAccess.GENERIC_READ);
+                scmHandle = OpenSCManager(null, null, (uint)SCManagerAccess.GENERIC_READ);
                 // A failed open gives a zero handle. Win32Exception() with no arguments takes its
                 // message from the last Win32 error.
-                if (scmHandle.ToInt32() <= 0)
+                if (scmHandle == IntPtr.Zero)
                 {
-                    Debug.Error("error. OpenSCManager = " + scmHandle.ToInt32());
+                    Debug.Error("error. OpenSCManager = " + scmHandle);
                     Debug.Error("LastError=" + Marshal.GetLastWin32Error());
                     throw new System.ComponentModel.Win32Exception();
                 }
-                System.IntPtr svcHandle = OpenService(scmHandle, PLACEENGINESERVICE, (int)ServiceAccess.QUERY_CONFIG);
-                if (svcHandle.ToInt32() <= 0)
+                svcHandle = OpenService(scmHandle, PLACEENGINESERVICE, (int)ServiceAccess.QUERY_CONFIG);
+                if (svcHandle == IntPtr.Zero)
                 {
-                    Debug.Error("error. OpenService = " + svcHandle.ToInt32());
+                    Debug.Error("error. OpenService = " + svcHandle);
                     Debug.Error("LastError=" + Marshal.GetLastWin32Error());
                     throw new System.ComponentModel.Win32Exception();
                 }
 
                 int bufSize = 5; // 最低5byte必要
                 QueryServiceConfigStruct queryServiceConfig = new QueryServiceConfigStruct();
-
-                IntPtr queryServiceConfigPtr;
 
                 queryServiceConfigPtr = Marshal.AllocCoTaskMem(0);
                 // The first call passes a zero-size buffer only to learn the required size through
@@ -235,7 +252,9 @@ namespace PlaceEngine.Service
                     throw new System.ComponentModel.Win32Exception();
                 }
                 // The second call fills the fixed struct and the strings it points to, all within
-                // this one block.
+                // this one block, which takes the zero-size one's place.
+                Marshal.FreeCoTaskMem(queryServiceConfigPtr);
+                queryServiceConfigPtr = IntPtr.Zero;
                 queryServiceConfigPtr = Marshal.AllocCoTaskMem(bufSize);
                 ret = QueryServiceConfig(svcHandle, queryServiceConfigPtr, bufSize, ref bufSize);
                 if (ret == 0)
@@ -270,9 +289,8 @@ namespace PlaceEngine.Service
                         break;
                 }
 
-                // The string pointers in queryServiceConfig point into this block, so they must
-                // not be read after it is freed.
-                Marshal.FreeCoTaskMem(queryServiceConfigPtr);
+                // The string pointers in queryServiceConfig point into the block, so they must
+                // not be read after the finally block frees it.
                 Debug.Trace("ServiceController.GetConfig=" + cfg);
                 return cfg;
             }
@@ -280,6 +298,18 @@ namespace PlaceEngine.Service
             {
                 // Failures are logged only at Trace level.
                 Debug.Trace("error. ServiceController.GetConfig.", e);
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(queryServiceConfigPtr);
+                if (svcHandle != IntPtr.Zero)
+                {
+                    CloseServiceHandle(svcHandle);
+                }
+                if (scmHandle != IntPtr.Zero)
+                {
+                    CloseServiceHandle(scmHandle);
+                }
             }
             Debug.Trace("ServiceController.GetConfig=" + cfg);
             return cfg;

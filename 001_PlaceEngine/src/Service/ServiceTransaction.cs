@@ -23,8 +23,11 @@ namespace PlaceEngine.Service
             {
                 impl(service);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                // The window shows the failure instead of the status it was left at.
+                Debug.Error("error. ServiceTransaction.Execute.", e);
+                form.BeginTSetStatus(Status.NoConnection);
             }
         }
     }
