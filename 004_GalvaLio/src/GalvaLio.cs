@@ -578,6 +578,7 @@ namespace GalvaLio
                 if (pathname == null)
                 {
                     Trace.WriteLine("INSTALLEDPATH is not found!");
+                    rk.Close();
                     return;
                 }
                 rk.Close();
@@ -991,26 +992,29 @@ namespace GalvaLio
                 Status.Result status = PlaceEngineIF.GetStatus();
                 Trace.WriteLine("Toolbar status = " + status);
 
-                switch (status)
-                {
-                case Status.Result.ST_RED:
-                    // Red and unknown states both show the gray icon.
-                    pictureStatus.Image = Resources.status_gray;
-                    toolTip.SetToolTip(pictureStatus, Resources.status_gray_tooltip);
-                    break;
-                case Status.Result.ST_YELLOW:
-                    pictureStatus.Image = Resources.status_yellow;
-                    toolTip.SetToolTip(pictureStatus, Resources.status_yellow_tooltip);
-                    break;
-                case Status.Result.ST_GREEN:
-                    pictureStatus.Image = Resources.status_green;
-                    toolTip.SetToolTip(pictureStatus, Resources.status_green_tooltip);
-                    break;
-                default:
-                    pictureStatus.Image = Resources.status_gray;
-                    toolTip.SetToolTip(pictureStatus, Resources.status_gray_tooltip);
-                    break;
-                }
+                // The icon is changed on the toolbar's own thread.
+                this.BeginInvoke((MethodInvoker)delegate {
+                    switch (status)
+                    {
+                    case Status.Result.ST_RED:
+                        // Red and unknown states both show the gray icon.
+                        pictureStatus.Image = Resources.status_gray;
+                        toolTip.SetToolTip(pictureStatus, Resources.status_gray_tooltip);
+                        break;
+                    case Status.Result.ST_YELLOW:
+                        pictureStatus.Image = Resources.status_yellow;
+                        toolTip.SetToolTip(pictureStatus, Resources.status_yellow_tooltip);
+                        break;
+                    case Status.Result.ST_GREEN:
+                        pictureStatus.Image = Resources.status_green;
+                        toolTip.SetToolTip(pictureStatus, Resources.status_green_tooltip);
+                        break;
+                    default:
+                        pictureStatus.Image = Resources.status_gray;
+                        toolTip.SetToolTip(pictureStatus, Resources.status_gray_tooltip);
+                        break;
+                    }
+                });
             }
             catch (Exception ex)
             {
@@ -1031,55 +1035,58 @@ namespace GalvaLio
                 Trace.WriteLine("PlaceEngineIF.GetRecommendedList:" + ret);
 
                 // 履歴を更新する
-                for (int i = 0; i < RANKING_LENGTH; i++)
-                {
-                    // ボタンデータを取得
-                    ToolStripMenuItem menu = (ToolStripMenuItem)menuLocation.Items["ranking" + (i + 1)];
-                    ToolStripMenuItem chevron = (ToolStripMenuItem)chevronLocation.DropDownItems["ranking" + (i + 1)];
-                    // Slots beyond the returned count are hidden, and entries past the tenth are
-                    // ignored.
-                    if (i < recommendList.Count)
+                // The menus are changed on the toolbar's own thread.
+                this.BeginInvoke((MethodInvoker)delegate {
+                    for (int i = 0; i < RANKING_LENGTH; i++)
                     {
-                        // 履歴データがある場合
-                        Recommend recommend = recommendList[i];
-                        Trace.WriteLine("PlaceEngineIF.GetRecommendedList:"
-                            + recommend.Addr + "(" + recommend.Lat + "," + recommend.Lon + ")");
-
-                        String text;
-                        if (recommend.Addr != null && recommend.Addr.Length > 0)
+                        // ボタンデータを取得
+                        ToolStripMenuItem menu = (ToolStripMenuItem)menuLocation.Items["ranking" + (i + 1)];
+                        ToolStripMenuItem chevron = (ToolStripMenuItem)chevronLocation.DropDownItems["ranking" + (i + 1)];
+                        // Slots beyond the returned count are hidden, and entries past the tenth are
+                        // ignored.
+                        if (i < recommendList.Count)
                         {
-                            text = recommend.Addr;
+                            // 履歴データがある場合
+                            Recommend recommend = recommendList[i];
+                            Trace.WriteLine("PlaceEngineIF.GetRecommendedList:"
+                                + recommend.Addr + "(" + recommend.Lat + "," + recommend.Lon + ")");
+
+                            String text;
+                            if (recommend.Addr != null && recommend.Addr.Length > 0)
+                            {
+                                text = recommend.Addr;
+                            }
+                            else
+                            {
+                                // Without an address, the coordinates are shown to 4 decimals in the
+                                // current culture. Example: 35.68951 and 139.69171 give "N35.6895
+                                // E139.6917".
+                                text = String.Format("N{0:F4} E{1:F4}", recommend.Lat, recommend.Lon);
+                            }
+                            // The keys lat, lng and address are the ones read by search() and
+                            // imHere_MouseUp.
+                            Hashtable tag = new Hashtable();
+                            tag.Add("lat", recommend.Lat);
+                            tag.Add("lng", recommend.Lon);
+                            tag.Add("address", recommend.Addr);
+                            menu.Text = text;
+                            menu.Tag = tag;
+                            menu.Visible = true;
+                            chevron.Text = text;
+                            chevron.Tag = tag;
+                            chevron.Visible = true;
                         }
                         else
                         {
-                            // Without an address, the coordinates are shown to 4 decimals in the
-                            // current culture. Example: 35.68951 and 139.69171 give "N35.6895
-                            // E139.6917".
-                            text = String.Format("N{0:F4} E{1:F4}", recommend.Lat, recommend.Lon);
+                            // 履歴データがない場合
+                            menu.Visible = false;
+                            chevron.Visible = false;
                         }
-                        // The keys lat, lng and address are the ones read by search() and
-                        // imHere_MouseUp.
-                        Hashtable tag = new Hashtable();
-                        tag.Add("lat", recommend.Lat);
-                        tag.Add("lng", recommend.Lon);
-                        tag.Add("address", recommend.Addr);
-                        menu.Text = text;
-                        menu.Tag = tag;
-                        menu.Visible = true;
-                        chevron.Text = text;
-                        chevron.Tag = tag;
-                        chevron.Visible = true;
+                        // The lower separator shows only when at least one history entry exists.
+                        this.toolStripBar2.Visible = recommendList.Count > 0;
+                        this.chevronBar2.Visible = recommendList.Count > 0;
                     }
-                    else
-                    {
-                        // 履歴データがない場合
-                        menu.Visible = false;
-                        chevron.Visible = false;
-                    }
-                    // The lower separator shows only when at least one history entry exists.
-                    this.toolStripBar2.Visible = recommendList.Count > 0;
-                    this.chevronBar2.Visible = recommendList.Count > 0;
-                }
+                });
             }
             catch (Exception ex)
             {
@@ -1096,8 +1103,8 @@ namespace GalvaLio
                 Trace.WriteLine("Begin PlaceEngineIF.GetPEVersion");
                 // The version shown comes from, in rising precedence, the field default, the
                 // registry value and GetPEVersion. A registry failure is logged, and the location
-                // fetch below still runs.
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY, true);
+                // fetch below still runs. The key is made if it is not there yet.
+                RegistryKey rk = Registry.CurrentUser.CreateSubKey(REGISTRY_KEY);
                 string pe = null;
                 if (rk != null) {
                     pe = (string)rk.GetValue(REGISTRY_VALUE_PLACEENGINE_VERSION);
@@ -1110,9 +1117,9 @@ namespace GalvaLio
                     placeEngineVersion = ws;
                 }
                 Trace.WriteLine("PlaceEngineIF.GetPEVersion:" + placeEngineVersion);
-                // The value is written back only when none was stored or when the result equals
-                // the stored one.
-                if (pe == null || placeEngineVersion.Equals(pe)) {
+                // The value is written back only when none was stored or when the result differs
+                // from the stored one.
+                if (pe == null || !placeEngineVersion.Equals(pe)) {
                     rk.SetValue(REGISTRY_VALUE_PLACEENGINE_VERSION, placeEngineVersion);
                 }
                 rk.Close();
@@ -1153,22 +1160,25 @@ namespace GalvaLio
                         tag = null;
                     }
 
-                    // 先頭ボタンを更新する
-                    location.Text = s;
-                    location.Tag = tag;
-                    chevronLocation2.Text = s;
-                    chevronLocation2.Tag = tag;
+                    // The controls are changed on the toolbar's own thread.
+                    this.BeginInvoke((MethodInvoker)delegate {
+                        // 先頭ボタンを更新する
+                        location.Text = s;
+                        location.Tag = tag;
+                        chevronLocation2.Text = s;
+                        chevronLocation2.Tag = tag;
 
-                    // コンボボックスを更新する（入力中or入力済みOKの場合）
-                    if (comboLocation.Text.Length == 0 || comboLocation.Text.StartsWith(Resources.Location)) {
-                        comboLocation.Text = s;
-                        comboLocation.Tag = tag;
-                        toolTip.SetToolTip(comboLocation, location.Text);
+                        // コンボボックスを更新する（入力中or入力済みOKの場合）
+                        if (comboLocation.Text.Length == 0 || comboLocation.Text.StartsWith(Resources.Location)) {
+                            comboLocation.Text = s;
+                            comboLocation.Tag = tag;
+                            toolTip.SetToolTip(comboLocation, location.Text);
 
-                        // シェブロンメニューを更新する
-                        chevronLocation.Text = s;
-                        chevronLocation.Tag = tag;
-                    }
+                            // シェブロンメニューを更新する
+                            chevronLocation.Text = s;
+                            chevronLocation.Tag = tag;
+                        }
+                    });
                 }
                 catch (Exception ex)
                 {
@@ -1178,7 +1188,7 @@ namespace GalvaLio
             finally
             {
                 // The combo is re-enabled whatever happened above.
-                comboLocation.Enabled = true;
+                this.BeginInvoke((MethodInvoker)delegate { comboLocation.Enabled = true; });
             }
         }
 

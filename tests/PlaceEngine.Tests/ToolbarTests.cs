@@ -32,10 +32,13 @@ namespace PlaceEngine.Tests
                 AP + "\t35.6895\t139.6917\tShinjuku\t\t\t", "00:00:00:00:00:02\t34.7\t135.5\tOsaka\t\t\t"));
             File.Delete(PlaceEngineIF.HistoryPath);
             Registry.CurrentUser.DeleteSubKeyTree(USER_KEY, false);
+            // The refreshes run on worker threads; a control they touched there would throw.
+            Control.CheckForIllegalCrossThreadCalls = true;
         }
 
         public void Dispose()
         {
+            Control.CheckForIllegalCrossThreadCalls = false;
             Console.SetOut(console);
             if (window != null) window.Dispose();
         }
