@@ -30,13 +30,14 @@ namespace PlaceEngineDownloadLDB
 		
 		private static void copyDownloadResult(string from_dir, string to_dir){
 			System.IO.StreamReader reader = null;
+			RegistryKey reg = null;
 			string readStr = null;
 			string eTag = null;
 			int flags;
 			string filepath = from_dir + @"\" + LDBGET_PROXY_FILE;
 			
 			try{
-				RegistryKey reg = Registry.LocalMachine.CreateSubKey(PLACEENGINE_REG_ROOT);
+				reg = Registry.LocalMachine.CreateSubKey(PLACEENGINE_REG_ROOT);
 						
 				reader = new System.IO.StreamReader(filepath);
 				
@@ -74,6 +75,9 @@ namespace PlaceEngineDownloadLDB
 				if(reader != null){
 					reader.Close();
 					reader = null;
+				}
+				if(reg != null){
+					reg.Close();
 				}
 			}
 			
