@@ -372,7 +372,7 @@ namespace PlaceEngine
             foreach (string saved in PEConf.Instance.SavedRules)
             {
                 //すでに登録されているドメイン
-                if (saved.StartsWith(refurl + "/") && saved.LastIndexOf('/') == refurl.Length)
+                if (isValid && saved.StartsWith(refurl + "/") && saved.LastIndexOf('/') == refurl.Length)
                 {
                     find = false;
                     if (radioButtonThrough.Checked)
@@ -393,8 +393,8 @@ namespace PlaceEngine
                     rules.Add(saved);
                 }
             }
-            // For ConfirmInvalid, an existing entry is still replaced, but no new entry is ever
-            // added. An empty refurl is never added either.
+            // For ConfirmInvalid, whose rule choice is hidden, the saved entries stay as they are
+            // and no new entry is added. An empty refurl is never added either.
             if (isValid)
             {
                 if (find && refurl != "")

@@ -73,7 +73,7 @@ namespace PlaceEngine.Tests
         [Fact]
         public void ConfirmInvalidHasNoRuleRowsAndAddsNoRule()
         {
-            PEConf.Instance.SavedRules = new StringCollection { "(default)/Confirm" };
+            PEConf.Instance.SavedRules = new StringCollection { "(default)/Confirm", SITE + "/Notify" };
             using (FormNotify form = Show(Rule.ConfirmInvalid)) {
                 Assert.False(Find(form, "radioButtonThrough").Visible || Find(form, "labelNext").Visible);
                 Assert.Equal(82, Find(form, "buttonOK").Top);
@@ -81,7 +81,8 @@ namespace PlaceEngine.Tests
                 ((Button)Find(form, "buttonOK")).PerformClick();
                 Assert.Equal(RuleResult.Allow, form.Result);
             }
-            Assert.Equal(new[] { "(default)/Confirm" }, Rules());
+            // The site's saved rule is kept, not replaced by the hidden choice.
+            Assert.Equal(new[] { "(default)/Confirm", SITE + "/Notify" }, Rules());
         }
     }
 }

@@ -129,8 +129,13 @@ namespace PlaceEngine.Tests
                 thread.WaitAbort(2000);
                 signal.Set();
                 Thread.Sleep(200);
+                Assert.Equal(3, runs);
+                // A start after the abort runs again.
+                thread.Start(() => Interlocked.Increment(ref runs), name);
+                signal.Set();
+                Assert.True(TestEnv.WaitFor(() => runs == 4));
+                thread.WaitAbort(2000);
             }
-            Assert.Equal(3, runs);
         }
 
         [Fact]
@@ -144,6 +149,9 @@ namespace PlaceEngine.Tests
             int stopped = runs;
             Thread.Sleep(100);
             Assert.Equal(stopped, runs);
+            timer.Start(() => Interlocked.Increment(ref runs), 10);
+            Assert.True(TestEnv.WaitFor(() => runs > stopped));
+            timer.WaitAbort(1000);
 
             Assert.Same(LockObject.Get("a"), LockObject.Get("a"));
             Assert.NotSame(LockObject.Get("a"), LockObject.Get("b"));

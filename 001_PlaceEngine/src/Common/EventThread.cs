@@ -25,6 +25,8 @@ namespace PlaceEngine.Common
 		public void Start(EventHandlerDelegate handler, string event_name)
 		{
 			this.handler = handler;
+			// A start after an abort runs again.
+			abortEvent.Reset();
 			// An auto-reset event, so each signal wakes the wait once; a named event is shared
 			// with other processes that open the same name.
 			this.signalEvent = new System.Threading.EventWaitHandle(false, EventResetMode.AutoReset, event_name);

@@ -18,6 +18,8 @@ namespace PlaceEngine.Common
 		{
 			this.loopOne = loopOne;
 			this.sleepMillisec = sleepMillsec;
+			// A start after an abort runs again.
+			timerThreadAborting = false;
 
 			timerThread = new Thread(new ThreadStart(this.loop));
 			timerThread.Start();
