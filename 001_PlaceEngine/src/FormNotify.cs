@@ -202,7 +202,7 @@ namespace PlaceEngine
         private void goto_topmost()
         {
             Rectangle r = Screen.PrimaryScreen.WorkingArea;
-            IntPtr HWND_A = new IntPtr(-1);
+            IntPtr HWND_TOPMOST = new IntPtr(-1);
             IntPtr hwnd = this.Handle;
 
             int exStyle = GetWindowLong(hwnd, GWL_EXSTYLE);
@@ -212,10 +212,10 @@ namespace PlaceEngine
 
             // SWP_NOMOVE and SWP_NOSIZE make the coordinates ignored. Only the z-order changes, to
             // the topmost band.
-            SetWindowPos(this.Handle, HWND_A, r.Width - this.Width, r.Height - this.Height, this.Width, this.Height, SWP_NOACTIVATE | SWP_NOMOVE | SWP_NOSIZE);
+            SetWindowPos(this.Handle, HWND_TOPMOST, r.Width - this.Width, r.Height - this.Height, this.Width, this.Height, SWP_NOACTIVATE | SWP_NOMOVE | SWP_NOSIZE);
 
             // A null handle drops keyboard focus, so keystrokes do not reach the popup.
-            SetFocus((IntPtr)0);
+            SetFocus(IntPtr.Zero);
         }
 
         bool opening = true;
@@ -367,14 +367,14 @@ namespace PlaceEngine
         private void buttonOK_Click(object sender, EventArgs e)
         {
             Result = RuleResult.Allow;
-            bool find = true;
+            bool notFound = true;
             System.Collections.Specialized.StringCollection rules = new System.Collections.Specialized.StringCollection();
             foreach (string saved in PEConf.Instance.SavedRules)
             {
                 //すでに登録されているドメイン
                 if (isValid && saved.StartsWith(refurl + "/") && saved.LastIndexOf('/') == refurl.Length)
                 {
-                    find = false;
+                    notFound = false;
                     if (radioButtonThrough.Checked)
                     {
                         rules.Add(refurl + "/Through");
@@ -397,7 +397,7 @@ namespace PlaceEngine
             // and no new entry is added. An empty refurl is never added either.
             if (isValid)
             {
-                if (find && refurl != "")
+                if (notFound && refurl != "")
                 {
                     if (radioButtonThrough.Checked)
                     {

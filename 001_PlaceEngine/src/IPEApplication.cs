@@ -23,6 +23,6 @@ namespace PlaceEngine
 		/// <summary>
 		/// 描画クラスで終了させる
 		/// </summary>
-		void OnExitSerivePref();
+		void OnExitServicePref();
 	}
 }

@@ -194,7 +194,7 @@ namespace PlaceEngine
                     if (i == 0) return;
                     SecurityRule rule = this[0];
                     this[0] = this[i];
-                    this[i] = (SecurityRule)rule;
+                    this[i] = rule;
                     return;
                 }
             }

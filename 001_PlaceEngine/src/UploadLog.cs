@@ -126,7 +126,7 @@ namespace PlaceEngine
 					requestStream.Write(postHeaderBytes, 0, postHeaderBytes.Length);
 
 					// Write out the file contents
-					byte[] buffer = new Byte[(int)Math.Min(4096, (int)fileStream.Length)];
+					byte[] buffer = new Byte[Math.Min(4096, (int)fileStream.Length)];
 					// The buffer holds at most 4096 bytes, or the file size if smaller.
 					int bytesRead = 0;
 					while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)

@@ -14,7 +14,7 @@ namespace PlaceEngine.Common
 	public class EventThread
 	{
 		private Thread eventThread;
-		private EventThread.EventHandlerDelegate handler;
+		private EventHandlerDelegate handler;
 		private System.Threading.EventWaitHandle signalEvent;
 		private object threadAbortingLockObj = new object();
 

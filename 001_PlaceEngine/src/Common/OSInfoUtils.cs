@@ -86,8 +86,8 @@ namespace PlaceEngine.Common {
         /// lacks the Administrators role.
         /// </summary>
         public static bool IsAdministrator() {
-            WindowsIdentity identify = WindowsIdentity.GetCurrent();
-            WindowsPrincipal principal = new WindowsPrincipal(identify);
+            WindowsIdentity identity = WindowsIdentity.GetCurrent();
+            WindowsPrincipal principal = new WindowsPrincipal(identity);
             return principal.IsInRole(WindowsBuiltInRole.Administrator);
         }
     }

@@ -11,13 +11,13 @@ namespace PlaceEngine.Common
 	/// </summary>
 	public class TimerThread
 	{
-		/// <param name="loopOne">処理を１回実行するごとに、sleepMillsec 秒処理が止まる。
-		/// sleepMillsec秒で何秒かかるかは、loopOne の処理時間に依存する。</param>
-		/// <param name="sleepMillsec"></param>
-		public void Start(LoopOneDelegate loopOne, int sleepMillsec)
+		/// <param name="loopOne">処理を１回実行するごとに、sleepMillisec 秒処理が止まる。
+		/// sleepMillisec秒で何秒かかるかは、loopOne の処理時間に依存する。</param>
+		/// <param name="sleepMillisec"></param>
+		public void Start(LoopOneDelegate loopOne, int sleepMillisec)
 		{
 			this.loopOne = loopOne;
-			this.sleepMillisec = sleepMillsec;
+			this.sleepMillisec = sleepMillisec;
 			// A start after an abort runs again.
 			timerThreadAborting = false;
 

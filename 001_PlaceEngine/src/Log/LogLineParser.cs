@@ -11,10 +11,9 @@ namespace PlaceEngine.Log
 
         public bool ParseLine(string line)
         {
-            string logLine = line;
             // Splits at the first comma only, so "dblog,a,b" gives header "dblog" and body "a,b".
             // A line with no comma is Unknown.
-            string[] monitorLogs = logLine.Split(new char[] { ',' }, 2);
+            string[] monitorLogs = line.Split(new char[] { ',' }, 2);
             if (monitorLogs.Length != 2)
             {
                 kind = LogKind.Unknown;

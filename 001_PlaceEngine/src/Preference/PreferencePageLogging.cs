@@ -339,7 +339,7 @@ namespace PlaceEngine.Preference
         }
 
         #region IServicePref メンバ
-        public void OnExitSerivePref()
+        public void OnExitServicePref()
         {
             // Invoke runs updateServiceControl on the thread that owns this control's handle and
             // blocks until it finishes, so this method can be called from another thread.

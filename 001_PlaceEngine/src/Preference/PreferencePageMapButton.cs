@@ -38,7 +38,7 @@ namespace PlaceEngine.Preference
             }
 
 
-            public string TypeFulleName
+            public string TypeFullName
             {
                 get
                 {
@@ -177,13 +177,13 @@ namespace PlaceEngine.Preference
                     ListViewItem lvitem = new ListViewItem();
                     lvitem.Tag = item;
                     lvitem.Text = item.DisplayName;
-                    lvitem.SubItems.Add(item.TypeFulleName);
+                    lvitem.SubItems.Add(item.TypeFullName);
                     lvitem.SubItems.Add(item.Path);
                     this.buttonListView.Items.Add(lvitem);
                     // The row matching the active button's type starts selected, so saving without
                     // a change keeps the same button.
                     if (MapButtonManager.I.CurrentButton.GetType().FullName
-                            == item.TypeFulleName)
+                            == item.TypeFullName)
                     {
                         lvitem.Selected = true;
                     }

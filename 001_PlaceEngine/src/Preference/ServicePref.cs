@@ -24,7 +24,7 @@ namespace PlaceEngine.Preference
 
         /// <summary>
         /// Waits in the background for the program started as process to end, then reloads
-        /// PEConfService and calls OnExitSerivePref on each page.
+        /// PEConfService and calls OnExitServicePref on each page.
         /// </summary>
         public static void Watch(Process process)
         {
@@ -35,7 +35,7 @@ namespace PlaceEngine.Preference
                 IServicePref[] current;
                 lock (pages) current = pages.ToArray();
                 foreach (IServicePref page in current) {
-                    page.OnExitSerivePref();
+                    page.OnExitServicePref();
                 }
             });
             thread.IsBackground = true;

@@ -7,11 +7,11 @@ namespace PlaceEngine.Service {
     /// </summary>
     public class LanraVioDetailInfo {
         private RuleResult result;
-        private string rtage;
+        private string rtag;
 
         public LanraVioDetailInfo( ComPERTagDetailInfo info ) {
             this.result = (RuleResult)info.Result;
-            this.rtage = info.RTag;
+            this.rtag = info.RTag;
         }
 
         public RuleResult Result {
@@ -21,8 +21,8 @@ namespace PlaceEngine.Service {
         /// <summary>
         /// The tag of the access points found, which the location server takes.
         /// </summary>
-        public string RTage {
-            get { return rtage; }
+        public string RTag {
+            get { return rtag; }
         }
     }
 }

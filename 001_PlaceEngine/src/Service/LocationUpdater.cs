@@ -194,11 +194,10 @@ namespace PlaceEngine.Service
 			ComPELocInfo locInfo = null;
 
 			try {
-				ComPEServiceFuncs srv = Program.Service;
 				if (lanravioDetail.Result == RuleResult.Allow) {
 					loc = new ComPEGetLocationClass();
 					// PlaceEngineに(仮想)RTAGを渡す
-					if (loc.BeginAsync(lanravioDetail.RTage, Resources.StringLang)) {
+					if (loc.BeginAsync(lanravioDetail.RTag, Resources.StringLang)) {
 						// Polls every 100 ms until a result arrives or an abort is asked for; the
 						// loop has no time limit of its own.
 						while (true) {

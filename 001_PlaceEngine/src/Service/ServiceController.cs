@@ -263,14 +263,9 @@ namespace PlaceEngine.Service
                     Debug.Error("LastError=" + Marshal.GetLastWin32Error());
                     throw new System.ComponentModel.Win32Exception();
                 }
-                queryServiceConfig.binaryPathName = IntPtr.Zero;
-                queryServiceConfig.dependencies = IntPtr.Zero;
-                queryServiceConfig.displayName = IntPtr.Zero;
-                queryServiceConfig.loadOrderGroup = IntPtr.Zero;
-                queryServiceConfig.startName = IntPtr.Zero;
                 // 構造体に変換
                 queryServiceConfig =
-                    (QueryServiceConfigStruct)Marshal.PtrToStructure(queryServiceConfigPtr, new QueryServiceConfigStruct().GetType());
+                    (QueryServiceConfigStruct)Marshal.PtrToStructure(queryServiceConfigPtr, typeof(QueryServiceConfigStruct));
                 // BOOT and AUTO map to Auto, SYSTEM and DEMAND map to Manual, and DISABLED or any
                 // unknown value maps to Disable.
                 switch (queryServiceConfig.startType)
