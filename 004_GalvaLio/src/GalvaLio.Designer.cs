@@ -391,7 +391,7 @@ namespace GalvaLio
             this.Name = "GalvaLio";
             this.Title = resources.GetString("$this.Title");
             this.toolTip.SetToolTip(this, resources.GetString("$this.ToolTip"));
-            this.Load += new System.EventHandler(this.Testbar_Load);
+            this.Load += new System.EventHandler(this.Toolbar_Load);
             this.Resize += new System.EventHandler(this.Toolbar_Resize);
             this.menuTools.ResumeLayout(false);
             this.menuLocation.ResumeLayout(false);

@@ -46,7 +46,7 @@ namespace GalvaLio
         private const string REGISTRY_VALUE_SPLITTER_X = "SplitterX";
         private const string REGISTRY_VALUE_PLACEENGINE_VERSION = "PlaceEngineVersion";
         private const int EXPLORER_WIDTH_BORDER_MARGIN = 37;
-        private const int MAGIC_NUMBER = 16;
+        private const int EXPLORER_WIDTH_MARGIN = 16;
         private int splitterX;
         private bool isSplitterDragging;
         /// <summary>
@@ -69,7 +69,7 @@ namespace GalvaLio
         /// <summary>
         /// ツールバーのロード時の処理
         /// </summary>
-        private void Testbar_Load(object sender, EventArgs e)
+        private void Toolbar_Load(object sender, EventArgs e)
         {
             try
             {
@@ -254,7 +254,7 @@ namespace GalvaLio
         /// <summary>
         /// カルチャのサービスを読み取り、プリセット検索ボタンを初期化する
         /// </summary>
-        private void initSearchByCulture2(XmlDocument doc, CultureInfo culture)
+        private void initChevronSearchByCulture(XmlDocument doc, CultureInfo culture)
         {
             Trace.WriteLine("culture:" + culture.ToString());
 
@@ -394,13 +394,13 @@ namespace GalvaLio
                 try
                 {
                     CultureInfo culture = CultureInfo.CurrentCulture;
-                    initSearchByCulture2(doc, culture);
+                    initChevronSearchByCulture(doc, culture);
                 }
                 catch (Exception ex)
                 {
                     Trace.WriteLine("initChevron.3:" + ex);
                     CultureInfo culture = new CultureInfo(DEFAULT_CULTURE_NAME);
-                    initSearchByCulture2(doc, culture);
+                    initChevronSearchByCulture(doc, culture);
                 }
 
                 // 先頭の検索サービスをボタンに設定
@@ -1197,7 +1197,7 @@ namespace GalvaLio
             try
             {
                 // シェブロンボタンの表示設定
-                int w = Explorer.Width - MAGIC_NUMBER - base.Location.X;
+                int w = Explorer.Width - EXPLORER_WIDTH_MARGIN - base.Location.X;
                 buttonChevron.Left = w - buttonChevron.Width - 1;
                 // The chevron appears once the settings button no longer fits, and it takes its
                 // place. Every other control is hidden as soon as its right edge passes the
@@ -1276,7 +1276,7 @@ namespace GalvaLio
             {
                 // The chevron menu lists only entries whose toolbar controls are hidden. It uses
                 // the same tests as timerChevron_Tick.
-                int w = Explorer.Width - MAGIC_NUMBER - base.Location.X;
+                int w = Explorer.Width - EXPLORER_WIDTH_MARGIN - base.Location.X;
                 chevronSettings.Visible = (w < buttonSettings.Right);
                 chevronSearch.Visible = (buttonChevron.Left < buttonSearch.Right);
                 chevronLocation.Visible = (buttonChevron.Left < comboLocation.Right);
@@ -1341,7 +1341,7 @@ namespace GalvaLio
 
                 // スプリッターの位置を保存
                 RegistryKey rk = Registry.CurrentUser.CreateSubKey(REGISTRY_KEY);
-                // The value is written as a DWORD so that the (int) cast in Testbar_Load unboxes
+                // The value is written as a DWORD so that the (int) cast in Toolbar_Load unboxes
                 // it. A value stored as any other kind would make that cast throw, and the Load
                 // catch would skip the rest of the setup.
                 rk.SetValue(REGISTRY_VALUE_SPLITTER_X, this.splitterX, RegistryValueKind.DWord);
