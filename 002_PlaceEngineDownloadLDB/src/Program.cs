@@ -124,7 +124,6 @@ namespace PlaceEngineDownloadLDB
 		private static void saveProxy(HttpDownloader downloader, string tempdir){
 
 			string eTag = null;
-			DateTime origin = new DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 			System.IO.StreamWriter writer = null;
 
 			int flags = 0;

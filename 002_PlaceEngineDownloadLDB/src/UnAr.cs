@@ -68,8 +68,7 @@ namespace PlaceEngineDownloadLDB
 
 			public string Name{
 				get{
-					var name = System.Text.Encoding.ASCII.GetString(ar_name).TrimEnd(new char[] {'\0'});
-					return name;
+					return System.Text.Encoding.ASCII.GetString(ar_name).TrimEnd(new char[] {'\0'});
 				}
 			}
 
@@ -212,7 +211,7 @@ namespace PlaceEngineDownloadLDB
 				
 				if(0 < strm_size && ((start_offset %2) == 1)){
 					strm_size--;
-					int b = strm.ReadByte();
+					strm.ReadByte();
 				}
 
 				return arfile;
