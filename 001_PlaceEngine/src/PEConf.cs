@@ -6,6 +6,7 @@ using System.Collections.Specialized;
 using System.Windows.Forms;
 using PlaceEngine.Common;
 using PlaceEngine.Plugin;
+using Interop.PlaceEngineServiceLib;
 
 namespace PlaceEngine {
     // 設定値を保持
@@ -235,9 +236,9 @@ namespace PlaceEngine {
         }
 
         /// <summary>
-        /// A PROXY_MODE value of the service library; 1 is PROXY_IE, the browser's settings.
+        /// A PROXY_MODE value of the service library; PROXY_IE is the browser's settings.
         /// </summary>
-        private int _ProxyMode = 1;
+        private int _ProxyMode = (int)PROXY_MODE.PROXY_IE;
         public int ProxyMode {
             get { return _ProxyMode; }
             set { _ProxyMode = value; }

@@ -161,7 +161,7 @@ namespace PlaceEngine.Service
 					string addr = ADDRESS;
 					int locerr = this.LOC_ERR;
 					// A null address is treated as a lost connection, the same as LOC_ERR -3.
-					if (locerr == -3 || addr == null) {
+					if (locerr == (int)RuleResult.FailedAccessToPEServer || addr == null) {
 						// サーバに接続できていない
 						form.BeginTSetStatus(Status.NoConnection);
 					}
@@ -230,7 +230,7 @@ namespace PlaceEngine.Service
 						this.storedLon = "135.0001";
 						this.storedLat = "35.011";
 						this.storedAddr = "";
-						this.loc_err = -3;
+						this.loc_err = (int)RuleResult.FailedAccessToPEServer;
 					}
 
 					if (this.loc_err < 0 && this.storedMsg.Length == 0) {
