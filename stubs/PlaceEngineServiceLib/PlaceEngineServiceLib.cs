@@ -1,6 +1,7 @@
 // Stand-in for the location service's COM type library (as a type-library import declares it): the
-// interfaces and coclasses that the client (001) and the service settings program (003) call. Each
-// coclass makes its object through ServiceStandIn, which does the service's work.
+// interfaces and coclasses that the client (PlaceEngine) and the service settings program
+// (PlaceEngineServicePref) call. Each coclass makes its object through ServiceStandIn, which does the
+// service's work.
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

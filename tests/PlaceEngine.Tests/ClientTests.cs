@@ -7,7 +7,7 @@ using Xunit;
 
 namespace PlaceEngine.Tests
 {
-    /// <summary>001's main window and location lookup, run as Program joins them.</summary>
+    /// <summary>The client's main window and location lookup, run as Program joins them.</summary>
     public class ClientTests
     {
         const string AP = "00:11:22:33:44:55";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PlaceEngine.Tests
 {
-    /// <summary>001's location-request popup; the test plays the host that asks and reads Result.</summary>
+    /// <summary>The client's location-request popup; the test plays the host that asks and reads Result.</summary>
     public class NotifyTests
     {
         const string SITE = "http://site.example";

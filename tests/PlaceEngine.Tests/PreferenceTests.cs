@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PlaceEngine.Tests
 {
-    /// <summary>001's settings dialog, opened as the main window opens it.</summary>
+    /// <summary>The client's settings dialog, opened as the main window opens it.</summary>
     public class PreferenceTests
     {
         static T Find<T>(Control parent, string name) where T : Control

@@ -10,7 +10,7 @@ using ServiceConf = ServicePref::PlaceEngine.PEConfService;
 
 namespace PlaceEngine.Tests
 {
-    /// <summary>003, the service settings program, started as its Program starts it.</summary>
+    /// <summary>PlaceEngineServicePref, the service settings program, started as its Program starts it.</summary>
     public class ServicePrefTests
     {
         const string KEY = @"Software\Prinodor\PlaceEngine\PlaceEngineService";

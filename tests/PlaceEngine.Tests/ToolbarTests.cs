@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PlaceEngine.Tests
 {
-    /// <summary>004's toolbar, created in a window as the browser (the example host) creates it.</summary>
+    /// <summary>GalvaLio's toolbar, created in a window as the browser (the example host) creates it.</summary>
     public class ToolbarTests : IDisposable
     {
         const string USER_KEY = @"Software\Sony Corporation\PELVOVAN Spot Search";
@@ -26,7 +26,7 @@ namespace PlaceEngine.Tests
         {
             Console.SetOut(output);
             Environment.SetEnvironmentVariable("PROGRAMW6432", null);
-            Environment.SetEnvironmentVariable("PROGRAMFILES", Path.Combine(TestEnv.Root, "004_GalvaLio", "ProgramFiles"));
+            Environment.SetEnvironmentVariable("PROGRAMFILES", Path.Combine(TestEnv.Root, "GalvaLio", "ProgramFiles"));
             Environment.SetEnvironmentVariable("PLACEENGINE_WIFI_SCAN", TestEnv.WriteFile("scan.txt", AP + " -50"));
             Environment.SetEnvironmentVariable("PLACEENGINE_LOCATION_DB", TestEnv.WriteFile("db.tsv",
                 AP + "\t35.6895\t139.6917\tShinjuku\t\t\t", "00:00:00:00:00:02\t34.7\t135.5\tOsaka\t\t\t"));

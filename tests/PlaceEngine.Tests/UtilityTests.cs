@@ -15,7 +15,7 @@ using Xunit;
 
 namespace PlaceEngine.Tests
 {
-    /// <summary>001's utility classes, each through its own calls.</summary>
+    /// <summary>The client's utility classes, each through its own calls.</summary>
     public class UtilityTests
     {
         class DayLogger : DailyLogger
